@@ -162,6 +162,7 @@ namespace BelneLia.Hydraulics.HydraulicMethodLib
                 A1 = (lintm - frn) / (lintm - lintd);
                 T1_Flow = aBBoridata[0] * Math.Pow(laml, bBBoridata[0]) / Math.Pow(frn, cBBoridata[0]);
                 T2_Flow = aBBoridata[2] * Math.Pow(laml, bBBoridata[2]) / Math.Pow(frn, cBBoridata[2]);
+                HorizontalLiquidHoldup = A1 * T1_Flow + (1.0 - A1) * T2_Flow;
             }
             else
             {
