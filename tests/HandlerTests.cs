@@ -1,7 +1,6 @@
 using System;
 using BelneLia.Hydraulics.HydraulicMethodHandler;
 using BelneLia.Hydraulics.HydraulicMethodLib;
-using BelneLia.Hydraulics.HTFSMethodLib;
 using BelneLia.Hydraulics.PropertyUtilities;
 using Stubs;
 using Xunit;
