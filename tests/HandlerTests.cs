@@ -82,14 +82,17 @@ namespace BelneLia.Hydraulics.Tests
         {
             var stream = Stream(5.0, 0.05);
             var handler = new HydraulicMethodhandler();
-            double vf = handler.CalculateVoidFraction(stream, D, Angle, E, VoidFractionMethodEnum.BeggsAndBrill);
-            // The cached Beggs and Brill void fraction is used although Homogeneous is asked for.
+            handler.CalculateVoidFraction(stream, D, Angle, E, VoidFractionMethodEnum.BeggsAndBrill);
+            // A void fraction cached for another method or another stream is not reused.
             double pg = PressureGradient(handler, stream, VoidFractionMethodEnum.Homogeneous, PressureGradientMethodEnum.BeggsAndBrill, out _);
 
-            Assert.Equal(vf, handler.VoidFraction.Value);
+            Assert.Equal(0.05 * 800 / (0.05 * 800 + 0.95 * 20), handler.VoidFraction.Value, 12);
             Assert.Equal(pg, handler.PressureGradient.Value);
-            Assert.Equal(PressureGradient(new HydraulicMethodhandler(), stream, VoidFractionMethodEnum.BeggsAndBrill,
+            Assert.Equal(PressureGradient(new HydraulicMethodhandler(), stream, VoidFractionMethodEnum.Homogeneous,
                                           PressureGradientMethodEnum.BeggsAndBrill, out _), pg, 9);
+            var other = Stream(5.0, 0.2);
+            Assert.Equal(PressureGradient(new HydraulicMethodhandler(), other, VoidFractionMethodEnum.Homogeneous, PressureGradientMethodEnum.BeggsAndBrill, out _),
+                         PressureGradient(handler, other, VoidFractionMethodEnum.Homogeneous, PressureGradientMethodEnum.BeggsAndBrill, out _), 9);
 
             handler.Roughness = handler.Roughness;
             Assert.Equal(RealValue.FEMPTY, handler.VoidFraction.Value);
@@ -104,6 +107,11 @@ namespace BelneLia.Hydraulics.Tests
 
             Assert.Equal("CalculateVoidFraction failed.", ex.Message);
             Assert.Equal("Beggs and Brill: no flow regime fits the no-slip holdup and Froude number.", ex.InnerException.Message);
+
+            // Zero mixture velocity gives a NaN Reynolds number, which must not pass as a gradient.
+            ex = Assert.Throws<Exception>(() => PressureGradient(new HydraulicMethodhandler(), Stream(0.0, 0.05), VoidFractionMethodEnum.Homogeneous,
+                                                                 PressureGradientMethodEnum.Homogeneous, out _));
+            Assert.Equal("Homogeneous pressure gradient: the Reynolds number is not positive.", ex.InnerException.Message);
         }
     }
 }

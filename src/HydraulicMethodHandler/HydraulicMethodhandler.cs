@@ -76,6 +76,8 @@ namespace BelneLia.Hydraulics.HydraulicMethodHandler
         //or whether a default value is being used as there hasn't been any previous calculation.
         private bool mVFUpdated;
         private bool mPGUpdated;
+        //The stream, diameter, angle and method that the cached void fraction was calculated with.
+        private (IFlowStream, double, double, VoidFractionMethodEnum) mVFInputs;
 
         #region Constructor
 
@@ -271,6 +273,7 @@ namespace BelneLia.Hydraulics.HydraulicMethodHandler
                 }
 
                 mVFUpdated = true;
+                mVFInputs = (Stream, diameter, inclinationRads, vfcor);
                 return mVF.Value;
             }
             catch (Exception e)
@@ -302,9 +305,9 @@ namespace BelneLia.Hydraulics.HydraulicMethodHandler
 
             double av = RealValue.FEMPTY;
 
-            // A cached void fraction is reused whatever vfcor now asks for. Only a change of input
-            // resets the cache.
-            if (this.mVFUpdated)
+            // A cached void fraction is reused only when it was calculated from the same stream,
+            // diameter, angle and method.
+            if (this.mVFUpdated && this.mVFInputs.Equals((Stream, diameter, inclinationRads, vfcor)))
             {
                 av = this.VoidFraction.Value;
             }
@@ -355,7 +358,7 @@ namespace BelneLia.Hydraulics.HydraulicMethodHandler
                             case PressureGradientMethodEnum.Homogeneous :
                                 re = RomoMixDensity * vm * diameter / LiquidViscosity;
 
-                                if (re <= 0.0)
+                                if (!(re > 0.0))
                                 {
                                     throw new Exception(AHResources.Resources.HomogeneousPGInvalidRe);
                                 }
@@ -370,7 +373,7 @@ namespace BelneLia.Hydraulics.HydraulicMethodHandler
                             case PressureGradientMethodEnum.BeggsAndBrill:
                                 re = RomoMixDensity * vm * diameter / LiquidViscosity;
 
-                                if (re <= 0.0)
+                                if (!(re > 0.0))
                                 {
                                     throw new Exception(AHResources.Resources.BeggsBrillPGInvalidRe);
                                 }
@@ -398,6 +401,7 @@ namespace BelneLia.Hydraulics.HydraulicMethodHandler
                 if (singlePhaseCorrection == RealValue.FEMPTY)
                 {
                     isChoked = true;
+                    mPGUpdated = false;
                     return RealValue.FEMPTY;
                 }
 
