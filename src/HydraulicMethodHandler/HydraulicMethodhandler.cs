@@ -423,7 +423,7 @@ namespace BelneLia.Hydraulics.HydraulicMethodHandler
         private void initHydraulicMethodhandler()
         {
             mDiam = new RealProperty();
-            ((Property)mDiam).Description = AHResources.Resources.PipeDiam;
+            mDiam.Description = AHResources.Resources.PipeDiam;
             mDiam.DefaultValue = 0.0;
             mDiam.LBound = 0;
             // Diameter bounds are 0 to 10, angle is limited to ±90 degrees in radians, and
@@ -432,21 +432,21 @@ namespace BelneLia.Hydraulics.HydraulicMethodHandler
             mDiam.Value = 0.0;
 
             mAngle = new RealProperty();
-            ((Property)mAngle).Description = AHResources.Resources.PipeAngle;
+            mAngle.Description = AHResources.Resources.PipeAngle;
             mAngle.DefaultValue = 0.0;
             mAngle.LBound = -Math.PI / 2.0;
             mAngle.UBound = Math.PI / 2.0;
             mAngle.Value = 0.0;
 
             mRoughness = new RealProperty();
-            ((Property)mRoughness).Description = AHResources.Resources.PipeRoughness;
+            mRoughness.Description = AHResources.Resources.PipeRoughness;
             mRoughness.DefaultValue = 0.0;
             mRoughness.LBound = 0.0;
             mRoughness.UBound = 0.05;
             mRoughness.Value = 0.0;
 
             mVF = new RealProperty();
-            ((Property)mVF).Description = AHResources.Resources.VoidFrac;
+            mVF.Description = AHResources.Resources.VoidFrac;
             // The default is 1.0 (all gas), but Value starts as FEMPTY until a calculation is run.
             mVF.DefaultValue = 1.0;
             mVF.LBound = 0.0;
@@ -454,12 +454,12 @@ namespace BelneLia.Hydraulics.HydraulicMethodHandler
             mVF.Value = RealValue.FEMPTY;
 
             mPG = new RealProperty();
-            ((Property)mPG).Description = AHResources.Resources.PressureGrad;
+            mPG.Description = AHResources.Resources.PressureGrad;
             mPG.DefaultValue = 0.0;
             mPG.Value = 0.0;
 
             mChoked = new BooleanProperty();
-            ((Property)mChoked).Description = AHResources.Resources.FlowChoked;
+            mChoked.Description = AHResources.Resources.FlowChoked;
             mChoked.DefaultValue = false;
             mChoked.Value = false;
 
