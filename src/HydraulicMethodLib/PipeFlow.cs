@@ -77,15 +77,13 @@ namespace BelneLia.Hydraulics.HydraulicMethodLib
         public static void GetSupVelocities(IFlowStream stream, double diameter,
                                             ref double vsg, ref double vsl, ref double vm)
         {
-            // The variable named liquidPhase holds the vapor phase here, and vsg is computed from
-            // it.
-            IPhase liquidPhase = stream.GetPhaseByType(PhaseType.Vapor);
+            IPhase vaporPhase = stream.GetPhaseByType(PhaseType.Vapor);
             IPhase combinedLiquidPhase = stream.CombinedLiquidPhase;
             double massFlux;
             
             massFlux = stream.MassFlowrate.Value / HTFSUtility.FlowArea(diameter);
 
-            vsg = massFlux * liquidPhase.MassFraction.Value / liquidPhase.Density.Value;
+            vsg = massFlux * vaporPhase.MassFraction.Value / vaporPhase.Density.Value;
             vsl = massFlux * combinedLiquidPhase.MassFraction.Value / combinedLiquidPhase.Density.Value; 
             vm = vsg + vsl;
         }
