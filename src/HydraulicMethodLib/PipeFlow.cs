@@ -266,32 +266,33 @@ namespace BelneLia.Hydraulics.HydraulicMethodLib
         /// <returns>Two phase friction factor</returns>
         public static double BeggsAndBrillFrictionFactor(double Re, double laml, double vf, double relRoughness)
         {
-            double BBSwemajo = -5.23E-2;
-            double BBSwemajt = 3.182;
-            double BBSwemajt2 = -0.8725;
-            double BBSwemajf4 = 1.853E-2;
-            double lnphi, phitp, frnfor, hhk;
+            double BBSConstant = -5.23E-2;
+            double BBSLinear = 3.182;
+            double BBSSquare = -0.8725;
+            double BBSFourthPower = 1.853E-2;
+            double lnphi, phitp, holdupRatio, liquidHoldup;
 
             
-            // hhk is the liquid holdup. A zero value would divide by zero in frnfor.
-            hhk = 1 - vf;
-            if (hhk <= 0.0)
+            // A zero liquid holdup would divide by zero in holdupRatio.
+            liquidHoldup = 1 - vf;
+            if (liquidHoldup <= 0.0)
             {
                 throw new Exception(AHResources.Resources.BeggsBrillPgNegativeHoldup);
             }
 
-            // frnfor = laml/H^2. Example: laml 0.3, H 0.5 gives 1.2, so the first branch is used.
-            frnfor = laml / (hhk * hhk);
+            // holdupRatio = laml/H^2. Example: laml 0.3, H 0.5 gives 1.2, so the first branch is
+            // used.
+            holdupRatio = laml / (liquidHoldup * liquidHoldup);
             // Inside [1, 1.2] the polynomial form is replaced by ln(2.2x - 1.2). At x = 1 both
             // give lnphi = 0.
-            if (frnfor >= 1.0 && frnfor <= 1.2)
+            if (holdupRatio >= 1.0 && holdupRatio <= 1.2)
             {
-                lnphi = Math.Log(2.2 * frnfor - 1.2);
+                lnphi = Math.Log(2.2 * holdupRatio - 1.2);
             }
-            else //if frnfor < 1.0 || frnfor > 1.2
+            else //if holdupRatio < 1.0 || holdupRatio > 1.2
             {
-                double lnfor = Math.Log(frnfor);
-                lnphi = lnfor / (BBSwemajo + BBSwemajt * lnfor + BBSwemajt2 * lnfor * lnfor + BBSwemajf4 * Math.Pow(lnfor, 4.0));
+                double lnHoldupRatio = Math.Log(holdupRatio);
+                lnphi = lnHoldupRatio / (BBSConstant + BBSLinear * lnHoldupRatio + BBSSquare * lnHoldupRatio * lnHoldupRatio + BBSFourthPower * Math.Pow(lnHoldupRatio, 4.0));
             }
 
             phitp = Math.Exp(lnphi);
