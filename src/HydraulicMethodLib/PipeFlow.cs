@@ -169,9 +169,9 @@ namespace BelneLia.Hydraulics.HydraulicMethodLib
 
             double LVFrn = vsl * Math.Pow(liquid.Density.Value / (9.80665 * liquid.SurfaceTension.Value), 0.25);
 
-            double sinTht2 = Math.Sin(angleInRads);
+            double sinTheta = Math.Sin(angleInRads);
             double gamma;
-            int pg;
+            int downhill;
 
             // B1 uses sin(1.8*theta). At theta = 0 it is 0, so the horizontal holdup passes
             // through unchanged.
@@ -181,7 +181,7 @@ namespace BelneLia.Hydraulics.HydraulicMethodLib
             int vfRegime = 0;
             // In downhill flow every regime uses table row 3. In uphill flow the distributed
             // regime keeps the horizontal holdup (default case).
-            if (sinTht2 >= 0.0)
+            if (sinTheta >= 0.0)
             {
                 if (beggsBrillFlowRegime >= 1 && beggsBrillFlowRegime <= 3)
                 {
@@ -193,7 +193,7 @@ namespace BelneLia.Hydraulics.HydraulicMethodLib
                 vfRegime = 4;
             }
 
-            double HorizontalLiquidVoidFraction;
+            double InclinedLiquidHoldup;
             switch (vfRegime)
             {
                 case 1:
@@ -204,7 +204,7 @@ namespace BelneLia.Hydraulics.HydraulicMethodLib
                         // vsl = 0 makes LVFrn zero and the log infinite.
                         double B2 = (1.0 - laml) * (Math.Log(aBBvfdata[vfRegime - 1]) + bBBvfdata[vfRegime - 1] * Math.Log(laml) +
                                      cBBvfdata[vfRegime - 1] * Math.Log(LVFrn) + dBBvfdata[vfRegime - 1] * Math.Log(frn));
-                        HorizontalLiquidVoidFraction = HorizontalLiquidHoldup * (1.0 + B2 * B1);
+                        InclinedLiquidHoldup = HorizontalLiquidHoldup * (1.0 + B2 * B1);
                         break;
                     }
                 case 2:
@@ -213,38 +213,38 @@ namespace BelneLia.Hydraulics.HydraulicMethodLib
                                       cBBvfdata[0] * Math.Log(LVFrn) + dBBvfdata[0] * Math.Log(frn));
                         double B2_2 = (1.0 - laml) * (Math.Log(aBBvfdata[2]) + bBBvfdata[2] * Math.Log(laml) +
                                       cBBvfdata[2] * Math.Log(LVFrn) + dBBvfdata[2] * Math.Log(frn));
-                        HorizontalLiquidVoidFraction = A1 * T1_Flow * (1.0 + B2_1 * B1) + (1.0 - A1) * T2_Flow * (1.0 + B2_2 * B1);
+                        InclinedLiquidHoldup = A1 * T1_Flow * (1.0 + B2_1 * B1) + (1.0 - A1) * T2_Flow * (1.0 + B2_2 * B1);
                         break;
                     }
                 default:
                     {
-                        HorizontalLiquidVoidFraction = HorizontalLiquidHoldup;
+                        InclinedLiquidHoldup = HorizontalLiquidHoldup;
                         break;
                     }
             }
 
-            if (sinTht2 >= 0)
+            if (sinTheta >= 0)
             {
-                pg = 0;
+                downhill = 0;
             }
             else
             {
-                pg = 1;
+                downhill = 1;
             }
 
-            double f5 = HorizontalLiquidVoidFraction;
+            double liquidHoldup;
 
-            // pg only selects the scaling here: 0.685 for downhill, 0.924 for level or uphill.
-            if (pg == 1)
+            // The scaling is 0.685 for downhill and 0.924 for level or uphill flow.
+            if (downhill == 1)
             {
-                f5 = 0.685 * HorizontalLiquidVoidFraction;
+                liquidHoldup = 0.685 * InclinedLiquidHoldup;
             }
             else
             {
-                f5 = 0.924 * HorizontalLiquidVoidFraction;
+                liquidHoldup = 0.924 * InclinedLiquidHoldup;
             }
 
-            vf = 1 - f5;
+            vf = 1 - liquidHoldup;
 
             if (vf <= 0.0 || vf >= 1.0)
             {
