@@ -261,8 +261,8 @@ namespace BelneLia.Hydraulics.HydraulicMethodHandler
                     case VoidFractionMethodEnum.BeggsAndBrill:
                         PipeFlow.GetSupVelocities(Stream, diameter, ref vsg, ref vsl, ref vm);
 
-                        // vm = 0 (no flow) gives NaN holdup and an infinite-free Froude number of
-                        // zero. BeggsAndBrillVoidFraction then fails.
+                        // vm = 0 (no flow) gives NaN holdup and a Froude number of zero.
+                        // BeggsAndBrillVoidFraction then fails.
                         double noSlipHoldup = vsl / vm;
                         double frn = vm * vm / (9.80665 * diameter);
 
@@ -320,24 +320,23 @@ namespace BelneLia.Hydraulics.HydraulicMethodHandler
 
             try
             {
-                double singlePhaseCorrection = 1.0;
+                double accelerationCorrection = 1.0;
                 switch (Stream.NumberOfPhases)
                 {
                     case 1: //In single phase flow
                         // In single phase, phase ID 1 is taken as the only phase, whatever its
                         // type.
                         liquidPhase = Stream.GetPhaseByID(1);
-                        // aux is the velocity, G/rho. With it the friction term equals -2 f rho
-                        // v^2 / D.
-                        double aux = massFlux / liquidPhase.Density.Value;
+                        // With the velocity G/rho the friction term equals -2 f rho v^2 / D.
+                        double velocity = massFlux / liquidPhase.Density.Value;
                         double re = massFlux * diameter / liquidPhase.Viscosity.Value;
-                        dp_dl_friction = -2.0 * liquidPhase.Density.Value * aux * aux
+                        dp_dl_friction = -2.0 * liquidPhase.Density.Value * velocity * velocity
                                        * PipeFlow.ChurchillFFF(re, relRoughness) / diameter;
                         // A positive angle means upward flow, so the elevation term is negative
                         // (pressure falls along the pipe).
                         dp_dl_elevation = -9.80665 * Math.Sin(inclinationRads) * liquidPhase.Density.Value;
-                        singlePhaseCorrection = PipeFlow.aDPDZcorrection(aux, aux, liquidPhase.Density.Value,
-                                                                         liquidPhase.Pressure.Value);
+                        accelerationCorrection = PipeFlow.aDPDZcorrection(velocity, velocity, liquidPhase.Density.Value,
+                                                                          liquidPhase.Pressure.Value);
                         break;
                     case 2: //In two phase flow
                         vaporPhase = Stream.GetPhaseByType(PhaseType.Vapor);
@@ -350,35 +349,35 @@ namespace BelneLia.Hydraulics.HydraulicMethodHandler
                         double noSlipHoldup = vsl / vm;
                         // Viscosity and density are no-slip volume-weighted mixtures of the
                         // combined liquid and the vapor.
-                        double LiquidViscosity = noSlipHoldup * combinedLiquidPhase.Viscosity.Value + (1.0 - noSlipHoldup) * vaporPhase.Viscosity.Value;
-                        double RomoMixDensity = noSlipHoldup * combinedLiquidPhase.Density.Value + (1.0 - noSlipHoldup) * vaporPhase.Density.Value;
+                        double NoSlipMixViscosity = noSlipHoldup * combinedLiquidPhase.Viscosity.Value + (1.0 - noSlipHoldup) * vaporPhase.Viscosity.Value;
+                        double NoSlipMixDensity = noSlipHoldup * combinedLiquidPhase.Density.Value + (1.0 - noSlipHoldup) * vaporPhase.Density.Value;
 
                         switch (pgcor)
                         {
                             case PressureGradientMethodEnum.Homogeneous :
-                                re = RomoMixDensity * vm * diameter / LiquidViscosity;
+                                re = NoSlipMixDensity * vm * diameter / NoSlipMixViscosity;
 
                                 if (!(re > 0.0))
                                 {
                                     throw new Exception(AHResources.Resources.HomogeneousPGInvalidRe);
                                 }
 
-                                dp_dl_friction = -2.0 * PipeFlow.ChurchillFFF(re, relRoughness) * RomoMixDensity * vm * vm / diameter;
-                                dp_dl_elevation = -9.80665 * Math.Sin(inclinationRads) * RomoMixDensity;
+                                dp_dl_friction = -2.0 * PipeFlow.ChurchillFFF(re, relRoughness) * NoSlipMixDensity * vm * vm / diameter;
+                                dp_dl_elevation = -9.80665 * Math.Sin(inclinationRads) * NoSlipMixDensity;
                                 break;
                             case PressureGradientMethodEnum.HTFS:
                                 dp_dl_friction = TwoPhaseFlow.FrictionalPressureGradientInPipe(Stream, massFlux, diameter, relRoughness);
-                                dp_dl_elevation = -9.80665 * Math.Sin(inclinationRads) * RomoMixDensity;
+                                dp_dl_elevation = -9.80665 * Math.Sin(inclinationRads) * NoSlipMixDensity;
                                 break;
                             case PressureGradientMethodEnum.BeggsAndBrill:
-                                re = RomoMixDensity * vm * diameter / LiquidViscosity;
+                                re = NoSlipMixDensity * vm * diameter / NoSlipMixViscosity;
 
                                 if (!(re > 0.0))
                                 {
                                     throw new Exception(AHResources.Resources.BeggsBrillPGInvalidRe);
                                 }
 
-                                dp_dl_friction = -2.0 * PipeFlow.BeggsAndBrillFrictionFactor(re, noSlipHoldup, av, relRoughness) * RomoMixDensity * vm * vm / diameter;
+                                dp_dl_friction = -2.0 * PipeFlow.BeggsAndBrillFrictionFactor(re, noSlipHoldup, av, relRoughness) * NoSlipMixDensity * vm * vm / diameter;
                                 // Beggs and Brill uses the slip density from av, while the
                                 // homogeneous methods use the no-slip density.
                                 dp_dl_elevation = -9.80665 * Math.Sin(inclinationRads) * (vaporPhase.Density.Value * av + combinedLiquidPhase.Density.Value * (1.0 - av));
@@ -389,8 +388,8 @@ namespace BelneLia.Hydraulics.HydraulicMethodHandler
 
                         // In two phase the correction uses vm*vsg and the density and pressure of
                         // the liquid phase.
-                        singlePhaseCorrection = PipeFlow.aDPDZcorrection(vm, vsg, liquidPhase.Density.Value,
-                                                                          liquidPhase.Pressure.Value);
+                        accelerationCorrection = PipeFlow.aDPDZcorrection(vm, vsg, liquidPhase.Density.Value,
+                                                                           liquidPhase.Pressure.Value);
                         break;
                     default:
                         return RealValue.FEMPTY;
@@ -398,7 +397,7 @@ namespace BelneLia.Hydraulics.HydraulicMethodHandler
 
                 // Comparing exactly is valid because aDPDZcorrection returns the FEMPTY constant
                 // itself.
-                if (singlePhaseCorrection == RealValue.FEMPTY)
+                if (accelerationCorrection == RealValue.FEMPTY)
                 {
                     isChoked = true;
                     mPGUpdated = false;
@@ -406,7 +405,7 @@ namespace BelneLia.Hydraulics.HydraulicMethodHandler
                 }
 
                 mPGUpdated = true;
-                mPG.Value = (dp_dl_friction + dp_dl_elevation) / singlePhaseCorrection;
+                mPG.Value = (dp_dl_friction + dp_dl_elevation) / accelerationCorrection;
                 return mPG.Value;
             }
             catch (Exception e)
